@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace ApmDataCollection
+{
+    public interface IDataReporter
+    {
+        Task<bool> ReportDataAsync(ApmData data);
+    }
+}

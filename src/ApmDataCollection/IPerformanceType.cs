@@ -1,0 +1,7 @@
+namespace ApmDataCollection
+{
+    public interface IPerformanceType
+    {
+        string ToCategoryString();
+    }
+}
