@@ -18,19 +18,24 @@ namespace ApmDataCollection.Tests
             throw new InvalidOperationException("broken");
         }
 
+        private static long Now()
+        {
+            return (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
+        }
+
         private static void AssertTemplate(ApmData data, long before)
         {
             var version = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location).FileVersion;
             var mac = NetworkInterface.GetAllNetworkInterfaces().First(n => n.OperationalStatus == OperationalStatus.Up).GetPhysicalAddress().ToString();
             Assert.Equal(("app-key", "session-1", "windows", Environment.OSVersion.VersionString, mac), (data.AppKey, data.SessionId, data.OsType, data.OsVersion, data.MacAddress));
             Assert.Equal((version, version, version.Split('.').Last()), (data.Version, data.Type1, data.VersionValue));
-            Assert.InRange(data.ClientTime, before, (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds);
+            Assert.InRange(data.ClientTime, before, Now());
         }
 
         [Fact]
         public void StackRecordsCarryTheTemplateTheirKindAndTheStack()
         {
-            var before = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
+            var before = Now();
             StackTrace stackTrace;
             try { Fail(); throw null; } catch (InvalidOperationException e) { stackTrace = new StackTrace(e); }
             var info = StackTraceUtil.CreateStackTraceInfo(stackTrace);
@@ -54,7 +59,7 @@ namespace ApmDataCollection.Tests
         [Fact]
         public void PerformanceRecordCarriesTheTemplateAndTheValue()
         {
-            var before = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
+            var before = Now();
 
             var data = _creator.CreatePerformanceData("startup", 12.5, "launch", "op-7");
 
