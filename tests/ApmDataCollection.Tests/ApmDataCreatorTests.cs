@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Xunit;
 
 namespace ApmDataCollection.Tests
@@ -11,12 +10,6 @@ namespace ApmDataCollection.Tests
     public class ApmDataCreatorTests
     {
         private readonly ApmDataCreator _creator = new ApmDataCreator("app-key", "session-1");
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void Fail()
-        {
-            throw new InvalidOperationException("broken");
-        }
 
         private static long Now()
         {
@@ -36,8 +29,8 @@ namespace ApmDataCollection.Tests
         public void StackRecordsCarryTheTemplateTheirKindAndTheStack()
         {
             var before = Now();
-            StackTrace stackTrace;
-            try { Fail(); throw null; } catch (InvalidOperationException e) { stackTrace = new StackTrace(e); }
+            StackTrace stackTrace = null;
+            try { StackTraceUtilTests.Fail(); } catch (InvalidOperationException e) { stackTrace = new StackTrace(e); }
             var info = StackTraceUtil.CreateStackTraceInfo(stackTrace);
 
             var records = new[]
@@ -52,7 +45,7 @@ namespace ApmDataCollection.Tests
                 AssertTemplate(data, before);
                 Assert.Equal((category, priority, type3), (data.Category, data.Priority, data.Type3));
                 Assert.Equal((info.Stack, info.StackDiagest), (data.StackTrace, data.StackTraceDigest));
-                Assert.Contains(".ApmDataCreatorTests.Fail", data.StackTrace);
+                Assert.Contains(".StackTraceUtilTests.Fail", data.StackTrace);
             }
         }
 
