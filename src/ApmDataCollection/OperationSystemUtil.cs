@@ -13,9 +13,9 @@ namespace ApmDataCollection
             try
             {
                 var key = Registry.LocalMachine.OpenSubKey(OsVersionRegPath);
-                var prefix = key.GetValue("ProductName")?.ToString();
-                var posix = key.GetValue("ReleaseId")?.ToString();
-                return prefix + "_" + posix;
+                var productName = key.GetValue("ProductName")?.ToString();
+                var releaseId = key.GetValue("ReleaseId")?.ToString();
+                return productName + "_" + releaseId;
             }
             catch (Exception e)
             {
