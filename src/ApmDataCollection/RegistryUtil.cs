@@ -22,9 +22,9 @@ namespace ApmDataCollection
 
             try
             {
-                using (var key1 = RegistryKey.OpenBaseKey(registryHive, registryView))
+                using (var baseKey = RegistryKey.OpenBaseKey(registryHive, registryView))
                 {
-                    using (var key = key1.OpenSubKey(regPath))
+                    using (var key = baseKey.OpenSubKey(regPath))
                     {
                         if (key == null || key.GetValue(regKey) == null)
                             return defaultValue;
